@@ -162,6 +162,11 @@ namespace BrineRa.Games.Blobs
 		DailyScores,
 		WeeklyScores,
 		MonthlyScores,
-		AllScores
+		AllScores,
+		WhiteCircle,
+		BlackCircle,
+		Star,
+		HalfStarIncludeSelected,
+		HalfStarExcludeSelected
 	}
 }

@@ -162,7 +162,7 @@ namespace BrineRa.Games.Blobs
     }
 
     /// <summary>
-    /// Menu icon cut from the icon sheet, or from the logo sheet for ProtoX. Offset holds its
+    /// Menu icon cut from the icon sheet, or from the logo sheet for BelviNix. Offset holds its
     /// placement and scale relative to the owning menu item.
     /// </summary>
     internal class IconSprite : Sprite2D
@@ -184,7 +184,7 @@ namespace BrineRa.Games.Blobs
         /// </summary>
         internal IconSprite(MenuIconEnum icon, float xOffset, float yOffset, float scale)
         {
-            if (icon == MenuIconEnum.ProtoX)
+            if (icon == MenuIconEnum.BelviNix)
             {
                 SpriteMap = Globals.g_logoMap;
             }
@@ -200,7 +200,7 @@ namespace BrineRa.Games.Blobs
 			// square.
 			switch (icon) 
 			{
-				case MenuIconEnum.ProtoX:
+				case MenuIconEnum.BelviNix:
 					SrcRect.Width = Globals.g_logoMap.Width/2;
 					SrcRect.Height = Globals.g_logoMap.Height/3;
 					break;
@@ -285,9 +285,16 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.Restore:
                     return 755;
 
+                case MenuIconEnum.WhiteCircle:
+                case MenuIconEnum.BlackCircle:
+                case MenuIconEnum.Star:
+                case MenuIconEnum.HalfStarIncludeSelected:
+                case MenuIconEnum.HalfStarExcludeSelected:
+                    return 905;
+
                 // Picks one of the three logo rows at random. XOffsetIcon picks the column
-                // separately, so each new ProtoX sprite can show any of the six cells.
-                case MenuIconEnum.ProtoX: 
+                // separately, so each new BelviNix sprite can show any of the six cells.
+                case MenuIconEnum.BelviNix: 
                     return Globals.g_rand.Next(0, 3) * Globals.g_logoMap.Height / 3;
 
                 default: 
@@ -309,6 +316,7 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.QuestionMark:
                 case MenuIconEnum.Chain:
                 case MenuIconEnum.AllScores:
+                case MenuIconEnum.WhiteCircle:
                     return 5;
 
                 case MenuIconEnum.Contact:
@@ -317,6 +325,7 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.Locked: 
                 case MenuIconEnum.Hourglass: 
                 case MenuIconEnum.Review: 
+                case MenuIconEnum.BlackCircle:
                     return 155;
 
                 case MenuIconEnum.BigForward: 
@@ -325,6 +334,7 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.GreenKey:
                 case MenuIconEnum.BrandNew:
                 case MenuIconEnum.Purchase:
+                case MenuIconEnum.Star:
                     return 305;
 
                 case MenuIconEnum.Sound0: 
@@ -333,6 +343,7 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.Excluded: 
                 case MenuIconEnum.RedKey: 
                 case MenuIconEnum.Unlocked: 
+                case MenuIconEnum.HalfStarIncludeSelected:
                     return 455;
 
                 case MenuIconEnum.Sound1: 
@@ -341,6 +352,7 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.Points: 
                 case MenuIconEnum.Blobs: 
                 case MenuIconEnum.SubmitHighScores: 
+                case MenuIconEnum.HalfStarExcludeSelected:
                     return 605;
 
                 case MenuIconEnum.Sound2: 
@@ -370,13 +382,135 @@ namespace BrineRa.Games.Blobs
                 case MenuIconEnum.WeeklyScores:
                 case MenuIconEnum.MonthlyScores:
                     return 1205;
-                case MenuIconEnum.ProtoX:
+                case MenuIconEnum.BelviNix:
                     return Globals.g_rand.Next(0,2) * Globals.g_logoMap.Width/2;
 
                 default: 
                     return -50;
             }
         }      
+    }
+    /// <summary>
+    /// A blob cut from the colour's cell of the blob sheet. Its drawn box is its size times Scale
+    /// times its growth, which follows its drops up to the colour's MaxSize and is full from there.
+    /// A board blob grows in from nothing; every change of size is eased in over a few frames.
+    /// </summary>
+    internal class BlobSprite : Sprite2D
+    {
+        /// <summary>
+        /// Drops of growth shown per frame while the blob eases to its size.
+        /// </summary>
+        private const float GrowthStep = 0.2f;
+
+        internal BlobColor Color;
+        internal float BlobSize;
+        internal int XSquare;
+        internal int YSquare;
+        internal int ChainLength;
+        internal bool IsPopped;
+        internal bool Animating;
+        internal float Scale = 1f;
+        internal int SpriteSize;
+        private float shownSize;
+
+        internal BlobSprite(BlobColor color, int size, int x, int y, int width)
+            : this(color, size, x, y, width, false)
+        {
+        }
+
+        internal BlobSprite(BlobColor color, int size, int x, int y, int width, bool growIn)
+        {
+            Color = color;
+            SpriteMap = Globals.g_spriteMap;
+            BlobSize = size;
+            shownSize = growIn ? 0 : size;
+            Animating = growIn;
+            LoadSprite(XOffsetColor(color), YOffsetColor(color), 190, 190, x, y, width);
+        }
+
+        /// <summary>
+        /// Takes the cell of the current Color, after the colour has been changed.
+        /// </summary>
+        internal void SetColor()
+        {
+            SrcRect.X = XOffsetColor(Color);
+            SrcRect.Y = YOffsetColor(Color);
+        }
+
+        internal void SetBlobSize(int size)
+        {
+            BlobSize = size;
+            Animating = shownSize != BlobSize;
+        }
+
+        /// <summary>
+        /// One more drop; past the colour's MaxSize the blob pops.
+        /// </summary>
+        internal void AddDrop(BlobColor dropColor)
+        {
+            SetBlobSize((int)BlobSize + 1);
+            if (BlobSize > MaxSize())
+            {
+                IsPopped = true;
+            }
+        }
+
+        internal void Update()
+        {
+            if (!Animating)
+            {
+                return;
+            }
+            if (shownSize < BlobSize)
+            {
+                shownSize = Math.Min(BlobSize, shownSize + GrowthStep);
+            }
+            else
+            {
+                shownSize = Math.Max(BlobSize, shownSize - GrowthStep);
+            }
+            Animating = shownSize != BlobSize;
+            SetSize(SpriteSize);
+        }
+
+        internal override void SetSize(int size)
+        {
+            SpriteSize = size;
+            base.SetSize((int)(size * Scale * Growth()));
+        }
+
+        /// <summary>
+        /// The share of the full box: its area follows the drops, so a 4-drop colour shows 1 drop
+        /// at half width. A colour with no data, such as Nothing, is always full.
+        /// </summary>
+        private float Growth()
+        {
+            float max = MaxSize();
+            return shownSize >= max ? 1f : (float)Math.Sqrt(Math.Max(0f, shownSize) / max);
+        }
+
+        private float MaxSize()
+        {
+            ColorData data;
+            return BlobColorData.Info.TryGetValue(Color, out data) ? data.MaxSize : 0f;
+        }
+    }
+
+    /// <summary>
+    /// One board square: the Tile icon drawn in the board's tint.
+    /// </summary>
+    internal class TileSprite : IconSprite
+    {
+        internal int XSquare;
+        internal int YSquare;
+
+        internal TileSprite(Color tint, int x, int y, int width)
+            : base(MenuIconEnum.Tile)
+        {
+            DrawTint = tint;
+            SetSize(width);
+            SetPosition(x, y);
+        }
     }
     /// <summary>
     /// Tiled background that drifts in one of eight directions and eases its tint toward a random

@@ -10,8 +10,9 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Diagnostics;
-using BrineRa.Games.Blobs.Interfaces;
-using BrineRa.Games.Blobs.Enums;
+using static BrineRa.Games.Blobs.Enums;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 
 namespace BrineRa.Games.Blobs
 {
@@ -723,7 +724,7 @@ namespace BrineRa.Games.Blobs
         {
             // Clicks reach the menu and board only in these stages. The rush checks below run in
             // every stage.
-            if (Globals.g_currentStage == GameStage.Ready || Globals.g_currentStage == GameStage.Playing || Globals.g_currentStage == GameStage.Popping)
+            if (Globals.g_currentStage == GameStage.MenuShowing || Globals.g_currentStage == GameStage.Playing || Globals.g_currentStage == GameStage.Popping)
             {
                 int px = (int)Globals.cursorPos.X;
                 int py = (int)Globals.cursorPos.Y;

@@ -624,6 +624,7 @@ namespace BrineRa.Games.Blobs
 			newDrop.YPct = data.YPct;
 			newDrop.OrigXPct = data.OrigXPct;
 			newDrop.OrigYPct = data.OrigYPct;
+			newDrop.ChainLength = data.ChainLength;
 			DropList.Add(newDrop);
 			return newDrop;
 		}
@@ -783,6 +784,7 @@ namespace BrineRa.Games.Blobs
 				BlobSprite blob = new BlobSprite(data.color, data.size, 0, 0, 0, true);
 				blob.XSquare = data.x;
 				blob.YSquare = data.y;
+				blob.ChainLength = data.chain;
 				AddBlob(blob, data.x, data.y);
 			}
 			foreach (DropData data in Game.Drops)

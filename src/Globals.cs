@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Media = Microsoft.Xna.Framework.Media;
-using BrineRa.Games.Blobs.Resources;
 using System.Windows.Forms;
 
 namespace BrineRa.Games.Blobs
@@ -40,8 +39,8 @@ namespace BrineRa.Games.Blobs
 		internal static int RandomizingIcon = 0;
 		internal static GameData g_pendingSubmission;
 		internal static GameTypeEnum g_pendingScoreType;
-		internal static Enums.MenuLink g_currentMenu = Enums.MenuLink.None;
-		internal static Enums.MenuLink g_returnMenu = Enums.MenuLink.None;
+		internal static Enums.MenuLink g_currentMenu = Enums.MenuLink.Blank;
+		internal static Enums.MenuLink g_returnMenu = Enums.MenuLink.Blank;
 		internal static GameStage g_returnStage;
 		internal static MenuSet g_activeMenuSet;
 		internal static MenuSet g_transitionMenuSet;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using BrineRa.Games.Blobs.Resources;
 
 namespace BrineRa.Games.Blobs
 {
@@ -182,7 +181,7 @@ namespace BrineRa.Games.Blobs
 		/// Item stays in place on an offset ring and only grows, from a start radius of -1 (random,
 		/// non-positive on screen) to the given radius.
 		/// </summary>
-		public MenuItem(BlobColor col, float x, float y, float radius, float offsetAngle, float offsetRadius)
+		public MenuItem(BlobColor col, float x, float y, float radius, float offsetAngle = 0, float offsetRadius = 0)
 		{
 			MenuColor = col;
 			CurrentPosition.XPos = TargetPosition.XPos = StartPosition.XPos = x;

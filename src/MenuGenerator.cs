@@ -376,9 +376,9 @@ namespace BrineRa.Games.Blobs
 
                         for (int i = 0; i < gameTypeCount; i++)
                         {
-                            // ChangeSetting and the highlight both assume that ScoreTypeBasic..+3
+                            // ChangeSetting and the highlight both assume that HighScoreGameTypeBasic..+3
                             // and GameTypeEnum values 0..3 run in the same order and without gaps.
-                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, gameX, topY, scale1 * 0.16f, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.ScoreTypeBasic + i), NewValue = i, Icon = (Globals.g_pendingScoreType == (GameTypeEnum)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
+                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, gameX, topY, scale1 * 0.16f, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.HighScoreGameTypeBasic + i), NewValue = i, Icon = (Globals.g_pendingScoreType == (GameTypeEnum)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
                             degree -= gameTypeDegreesJump;
                         }
                         #endregion
@@ -399,7 +399,7 @@ namespace BrineRa.Games.Blobs
                         degree = dateRangeMinDegrees + (dateRangeDegreesJump * dateRangeCount / 2);
                         for (int i = 0; i < dateRangeCount; i++)
                         {
-                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, scoreX, topY, 0.16f * scale1, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.ScoreRangeDaily + i), NewValue = i, Icon = (Globals.g_pendingDateRange == (HighScoreRange)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
+                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, scoreX, topY, 0.16f * scale1, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.DateRangeDaily + i), NewValue = i, Icon = (Globals.g_pendingDateRange == (HighScoreRange)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
                             degree -= dateRangeDegreesJump;
                         }
                         #endregion

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using BrineRa.Games.Blobs.Enums;
+using static BrineRa.Games.Blobs.Enums;
 
 namespace BrineRa.Games.Blobs
 {
@@ -163,7 +164,7 @@ namespace BrineRa.Games.Blobs
                     if (Functions.Distance(false, x, y, item.CurrentPosition.ScreenXPos, item.CurrentPosition.ScreenYPos) < item.CurrentPosition.ScreenRadius * 0.8)
                     {
                         overMenu = true;
-                        if (item.MenuLink != MenuLink.Nothing)
+                        if (item.MenuLink != MenuLink.Blank)
                         {
                             // The game is saved before leaving the current menu, because a link
                             // may clear or replace the current game.
@@ -213,11 +214,11 @@ namespace BrineRa.Games.Blobs
                                 Globals.g_pendingSubmission = null;
                             }
                         }
-                        else if (item.ToggleSetting != ToggleSetting.Nothing)
+                        else if (item.ToggleSetting != ToggleSetting.Blank)
                         {
                             ToggleItem(item);
                         }
-                        else if (item.ChangeSetting != ChangeSetting.Nothing)
+                        else if (item.ChangeSetting != ChangeSetting.Blank)
                         {
                             ChangeItem(item);
                         }
@@ -399,6 +400,7 @@ namespace BrineRa.Games.Blobs
 					Globals.g_board.RevertSpeed = Globals.g_currentStage == GameStage.Popping || item.NewValue==2;
 					break;
                 case ChangeSetting.NextUnlock: MenuGenerator.LoadUnlocks(); break;
+                case ChangeSetting.GoToMarket: Guide.ShowMarketplace(PlayerIndex.One); break;
                 // Opening the high scores always resets the filters to Basic and Daily before
                 // fetching.
                 case ChangeSetting.BasicHighScores: 

@@ -14,7 +14,7 @@ namespace BrineRa.Games.Blobs
 		internal Color TextColor = Color.Black;
 		private AlignmentEnum Align;
 
-		public TextArea(string text, float offsetX, float offsetY, float width, float height, AlignmentEnum alignment)
+		public TextArea(string text, float offsetX, float offsetY, float width, float height, AlignmentEnum alignment = AlignmentEnum.Center)
 		{
 			Text = text;
 			xOffset = offsetX;
