@@ -51,15 +51,24 @@ namespace Microsoft.Xna.Framework.Input
         }
     }
 
+    /// <summary>
+    /// A press is seen by at least one GetState, even when the key is let go before it.
+    /// </summary>
     public static class Keyboard
     {
         private static readonly HashSet<Keys> down = new HashSet<Keys>();
+        private static readonly HashSet<Keys> unread = new HashSet<Keys>();
+        private static readonly HashSet<Keys> released = new HashSet<Keys>();
 
         public static KeyboardState GetState()
         {
             lock (down)
             {
-                return new KeyboardState(new HashSet<Keys>(down));
+                KeyboardState state = new KeyboardState(new HashSet<Keys>(down));
+                down.ExceptWith(released);
+                released.Clear();
+                unread.Clear();
+                return state;
             }
         }
 
@@ -81,6 +90,12 @@ namespace Microsoft.Xna.Framework.Input
                 if (pressed)
                 {
                     down.Add(key);
+                    unread.Add(key);
+                    released.Remove(key);
+                }
+                else if (unread.Contains(key))
+                {
+                    released.Add(key);
                 }
                 else
                 {
@@ -97,13 +112,24 @@ namespace Microsoft.Xna.Framework.Input
         public ButtonState LeftButton { get; internal set; }
     }
 
+    /// <summary>
+    /// A left press is seen by at least one GetState, even when the button is let go before it.
+    /// </summary>
     public static class Mouse
     {
         private static MouseState state;
+        private static bool unread;
+        private static bool released;
 
         public static MouseState GetState()
         {
-            return state;
+            MouseState current = state;
+            if (released)
+            {
+                state.LeftButton = ButtonState.Released;
+            }
+            unread = released = false;
+            return current;
         }
 
         internal static void Move(int x, int y)
@@ -115,9 +141,23 @@ namespace Microsoft.Xna.Framework.Input
         internal static void Press(System.Windows.Forms.MouseButtons button, int x, int y, bool pressed)
         {
             Move(x, y);
-            if (button == System.Windows.Forms.MouseButtons.Left)
+            if (button != System.Windows.Forms.MouseButtons.Left)
             {
-                state.LeftButton = pressed ? ButtonState.Pressed : ButtonState.Released;
+                return;
+            }
+            if (pressed)
+            {
+                state.LeftButton = ButtonState.Pressed;
+                unread = true;
+                released = false;
+            }
+            else if (unread)
+            {
+                released = true;
+            }
+            else
+            {
+                state.LeftButton = ButtonState.Released;
             }
         }
     }
