@@ -72,7 +72,8 @@ namespace Blobs.Tests
         {
             get
             {
-                return (Globals.g_currentStage == GameStage.MenuShowing || Globals.g_currentStage == GameStage.Playing) &&
+                return (Globals.g_currentStage == GameStage.MenuShowing || Globals.g_currentStage == GameStage.Playing ||
+                    Globals.g_currentStage == GameStage.Popping) &&
                     Globals.g_activeMenuSet != null && Globals.g_activeMenuSet.FullyExpanded && Globals.g_waitClicks == 0;
             }
         }
@@ -87,8 +88,13 @@ namespace Blobs.Tests
             return Globals.g_activeMenuSet.MenuItems.First(match);
         }
 
+        /// <summary>
+        /// The game takes a press as a click once it has seen the button up, so a frame runs
+        /// first.
+        /// </summary>
         internal void Click(float x, float y)
         {
+            Frames(1);
             Mouse.Press(MouseButtons.Left, (int)x, (int)y, true);
             Frames(1);
             Mouse.Press(MouseButtons.Left, (int)x, (int)y, false);
