@@ -168,8 +168,16 @@ namespace Blobs.Tests
             return port;
         }
 
+        /// <summary>
+        /// Lets the score client's last answers in, so that none reaches the next game.
+        /// </summary>
         public void Dispose()
         {
+            for (int i = 0; i < 20; i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
             Game.Dispose();
         }
     }
