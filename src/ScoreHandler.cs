@@ -10,32 +10,6 @@ using System.Xml.Serialization;
 namespace BrineRa.Games.Blobs
 {
     /// <summary>
-    /// One row of a high score list. ID is the ProfileID of the player who sent it.
-    /// </summary>
-    public class ScoreInfo
-    {
-        public string ID;
-        public string Username;
-        public long Score;
-        public int Level;
-        public int Board;
-    }
-
-    /// <summary>
-    /// One game type's list for one date range, best first, and when it was fetched.
-    /// </summary>
-    public class HighScoreList
-    {
-        public List<ScoreInfo> Scores = new List<ScoreInfo>();
-        public DateTime LastCheck;
-
-        public long LowestScore()
-        {
-            return Scores.Count == 0 ? 0 : Scores.Min(score => score.Score);
-        }
-    }
-
-    /// <summary>
     /// The client of the online score server, whose address is the ScoreServerUrl setting in the
     /// program's App.config. Lists come as XML from GET scores?type=&amp;range=; a finished game is
     /// sent as a form to POST submit. Answers arrive asynchronously and are shown through

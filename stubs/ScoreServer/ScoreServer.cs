@@ -11,23 +11,10 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Xml.Serialization;
+using BrineRa.Games.Blobs;
 
 namespace ScoreServer
 {
-    public class ScoreInfo
-    {
-        public string ID;
-        public string Username;
-        public long Score;
-        public int Level;
-        public int Board;
-    }
-
-    public class HighScoreList
-    {
-        public List<ScoreInfo> Scores = new List<ScoreInfo>();
-    }
-
     /// <summary>
     /// POST submit takes a finished game as a form (game, type, id, name, score, level, board);
     /// a game id already kept counts once. GET scores?type=&amp;range= answers the best ten of

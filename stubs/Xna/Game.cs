@@ -127,11 +127,7 @@ namespace Microsoft.Xna.Framework
         /// </summary>
         public bool IsActive { get; private set; }
 
-        public bool IsMouseVisible
-        {
-            get { return true; }
-            set { }
-        }
+        public bool IsMouseVisible { get; set; }
 
         public event EventHandler<EventArgs> Activated;
         public event EventHandler<EventArgs> Deactivated;

@@ -141,16 +141,11 @@ namespace Microsoft.Xna.Framework
         public byte A;
 
         public Color(int r, int g, int b)
-            : this(r, g, b, 255)
-        {
-        }
-
-        private Color(int r, int g, int b, int a)
         {
             R = (byte)Math.Max(0, Math.Min(255, r));
             G = (byte)Math.Max(0, Math.Min(255, g));
             B = (byte)Math.Max(0, Math.Min(255, b));
-            A = (byte)Math.Max(0, Math.Min(255, a));
+            A = 255;
         }
 
         /// <summary>

@@ -1,3 +1,5 @@
+extern alias server;
+
 using System;
 using System.Collections.Specialized;
 using System.Linq;
@@ -13,11 +15,11 @@ namespace Blobs.Tests
     public class HighScoreTests : IDisposable
     {
         private readonly string url = "http://127.0.0.1:" + FreePort() + "/";
-        private readonly ScoreServer.Server server;
+        private readonly server::ScoreServer.Server server;
 
         public HighScoreTests()
         {
-            server = new ScoreServer.Server(url);
+            server = new server::ScoreServer.Server(url);
             server.Start();
             Globals.g_scores.ServerUrl = url;
         }
