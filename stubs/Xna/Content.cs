@@ -23,11 +23,12 @@ namespace Microsoft.Xna.Framework.Content
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, RootDirectory ?? "",
                 assetName.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar));
+            string key = path + "|" + typeof(T).Name;
             object asset;
-            if (!loaded.TryGetValue(path + "|" + typeof(T).Name, out asset))
+            if (!loaded.TryGetValue(key, out asset))
             {
                 asset = Read(typeof(T), path);
-                loaded[path + "|" + typeof(T).Name] = asset;
+                loaded[key] = asset;
             }
             return (T)asset;
         }
