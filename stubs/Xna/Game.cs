@@ -161,7 +161,6 @@ namespace Microsoft.Xna.Framework
         {
             EnsureInitialized();
             Window.Form.Show();
-            SetActive(true);
             clock.Start();
             timer.Start();
             Application.Run(Window.Form);
