@@ -94,8 +94,6 @@ namespace BrineRa.Games.Blobs
 				int ExtraTopBottom = 0;
 				if (Functions.IsTrialMode())
 				{
-					// This formula must match the one in ProcessClicks, or clicks will map to the
-					// wrong rows in trial mode.
 					ExtraTopBottom = Math.Max(80, Globals.g_screenArea.Width / 8);
 					HeightBoundry -= ExtraTopBottom + ExtraTopBottom;
 				}
@@ -1216,14 +1214,11 @@ namespace BrineRa.Games.Blobs
 				return;
 			}
 			Point loc = pendingClicks.Dequeue();
-			int ExtraTopBottom = Functions.IsTrialMode() ?
-				Math.Max(80, Globals.g_screenArea.Width / 8) :
-				0;
 			if (Game.DropsRemaining > 0 &&
 			loc.X >= HBorder &&
 			loc.X <= Globals.g_screenArea.Width - HBorder &&
 			loc.Y >= VBorder &&
-			loc.Y <= Globals.g_screenArea.Height - VBorder + ExtraTopBottom)
+			loc.Y <= VBorder + BoardArea)
 			{
 				// A click on the board area discards any other queued clicks, so a burst of taps
 				// spends only one drop.

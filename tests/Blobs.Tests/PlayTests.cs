@@ -37,12 +37,16 @@ namespace Blobs.Tests
         {
             using (GameDriver driver = new GameDriver())
             {
-                GameData game = Board(5, 1, Blob(0, 0, 4), Blob(1, 0, 4), Blob(5, 5, 1));
+                GameData game = Board(5, 1, Blob(0, 0, 4), Blob(1, 0, 4), Blob(5, 5, 1), Blob(2, 7, 1));
                 driver.Play(game);
                 driver.ClickSquare(5, 5);
                 driver.Until(() => Globals.g_currentStage == GameStage.Playing);
                 Assert.Equal(2, Globals.g_board.FindBlob(5, 5).BlobSize);
                 Assert.Equal(4, game.DropsRemaining);
+                driver.ClickSquare(2, 7);
+                driver.Until(() => Globals.g_currentStage == GameStage.Playing);
+                Assert.Equal(2, Globals.g_board.FindBlob(2, 7).BlobSize);
+                Assert.Equal(3, game.DropsRemaining);
                 driver.ClickSquare(0, 0);
                 driver.Until(() => Globals.g_currentStage == GameStage.Playing);
                 Assert.Null(Globals.g_board.FindBlob(0, 0));
@@ -50,7 +54,7 @@ namespace Blobs.Tests
                 Assert.Equal(2, game.LongestChainThisLevel);
                 Assert.Equal(2, game.BlobsPoppedThisLevel);
                 Assert.Equal(35, game.TotalScore);
-                Assert.Equal(3, game.DropsRemaining);
+                Assert.Equal(2, game.DropsRemaining);
             }
         }
 
