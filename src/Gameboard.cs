@@ -525,7 +525,6 @@ namespace BrineRa.Games.Blobs
 		{
 			blob.ChainLength++;
 			Game.BlobsPoppedThisLevel++;
-			Game.TotalBlobsPopped++;
 			if (Game.LongestChainThisLevel < blob.ChainLength)
 			{
 				Game.LongestChainThisLevel = blob.ChainLength;

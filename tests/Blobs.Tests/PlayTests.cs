@@ -83,6 +83,7 @@ namespace Blobs.Tests
                 driver.ClickSquare(3, 3);
                 driver.Until(() => Globals.g_currentStage == GameStage.Feedback);
                 Assert.Equal(11, game.Level);
+                Assert.Equal(1, game.TotalBlobsPopped);
                 Assert.Contains(BlobColor.Orange, game.selectedColors);
                 driver.Frames(20);
                 Assert.True(Globals.PointsDisplayed < Globals.Points);
@@ -101,6 +102,7 @@ namespace Blobs.Tests
         public void LeavingSavesTheBoardWithDropsInFlightAndTheNextStartResumesIt()
         {
             GameData game = Board(5, 3, Blob(0, 0, 4), Blob(7, 0, 4), Blob(5, 5, 2));
+            game.Blobs[2].chain = 2;
             using (GameDriver driver = new GameDriver())
             {
                 driver.Play(game);
@@ -126,7 +128,9 @@ namespace Blobs.Tests
                 driver.Click(play);
                 driver.Until(() => Globals.g_currentStage == GameStage.Playing && Globals.g_currentMenu == Enums.MenuLink.StartGame);
                 Assert.Equal(saved.GameId, Globals.g_board.Game.GameId);
-                Assert.NotNull(Globals.g_board.FindBlob(5, 5));
+                Assert.Equal(2, Globals.g_board.FindBlob(5, 5).ChainLength);
+                driver.Until(() => Globals.g_board.FindBlob(7, 0) == null);
+                Assert.Equal(2, Globals.g_board.Game.LongestChainThisLevel);
             }
         }
 
