@@ -99,7 +99,6 @@ namespace BrineRa.Games.Blobs
 
         public BlobsGame()
         {
-            var test = new List<int>();
             initialLoadPending = true;
             Globals.g_game = this;
             // The GraphicsDeviceManager must be created in the constructor, before Initialize, for
@@ -511,7 +510,7 @@ namespace BrineRa.Games.Blobs
             if (count >= 6) count -= 6;
             // A negative shared counter parks every dot at phase 5, which is scale 0.
             if (Globals.g_waitCount < 0) count = 5;
-            sprite.Scale = (float)Math.Max(5 - count, 0) / 6;
+            sprite.Scale = Math.Max(5 - count, 0) / 6;
             sprite.SetSize(sprite.SpriteSize);
         }
         /// <summary>
@@ -638,8 +637,8 @@ namespace BrineRa.Games.Blobs
                 // The text is first set with the cursor so SetScreenSize measures the full width.
                 // The cursor is then shown or hidden without changing the layout.
                 text.Text = Globals.g_profile.ProfileName + "|";
-                var tempMP = Globals.g_ProfileTextParent.TargetPosition;
-                Globals.g_ProfileTextbox.SetScreenSize(tempMP.ScreenXPos, tempMP.ScreenYPos, tempMP.ScreenRadius);
+                var parentPosition = Globals.g_ProfileTextParent.TargetPosition;
+                Globals.g_ProfileTextbox.SetScreenSize(parentPosition.ScreenXPos, parentPosition.ScreenYPos, parentPosition.ScreenRadius);
                 text.Text = Globals.g_profile.ProfileName + (flashInt < 15 ? "|" : "");
             }
         }
@@ -673,9 +672,9 @@ namespace BrineRa.Games.Blobs
                 else if (Globals.g_profile.ProfileName.Length < 20)//Not backspace, so maybe add text.
                 {
                     var shiftDown = keys.IsKeyDown(Keys.LeftShift) || keys.IsKeyDown(Keys.RightShift);
-                    var cstmDown = keys.IsKeyDown(Keys.LeftControl) || keys.IsKeyDown(Keys.RightControl) ||
+                    var modifierDown = keys.IsKeyDown(Keys.LeftControl) || keys.IsKeyDown(Keys.RightControl) ||
                                     keys.IsKeyDown(Keys.LeftAlt) || keys.IsKeyDown(Keys.RightAlt);
-                    if (alphaKeys.Contains(key) && !cstmDown)
+                    if (alphaKeys.Contains(key) && !modifierDown)
                     {
                         // Key names are upper case, so letters are folded to lower case unless
                         // Shift is held.
@@ -687,19 +686,19 @@ namespace BrineRa.Games.Blobs
                     }
                     else if (numKeys.Contains(key))
                     {
-                        text = (text[6]).ToString();
+                        text = text[6].ToString();
                         Globals.g_profile.ProfileName += text;
                     }
-                    else if (dKeys.Contains(key) && !shiftDown && !cstmDown)
+                    else if (dKeys.Contains(key) && !shiftDown && !modifierDown)
                     {
-                        text = (text[1]).ToString();
+                        text = text[1].ToString();
                         Globals.g_profile.ProfileName += text;
                     }
-                    else if (key == Keys.Space && !shiftDown && !cstmDown)
+                    else if (key == Keys.Space && !shiftDown && !modifierDown)
                     {
                         Globals.g_profile.ProfileName += " ";
                     }
-                    else if (key == Keys.OemMinus && !cstmDown)
+                    else if (key == Keys.OemMinus && !modifierDown)
                     {
                         // The minus key gives an underscore when Shift is held.
                         if (shiftDown)
@@ -935,44 +934,44 @@ namespace BrineRa.Games.Blobs
             // The layout follows ResetScreenSize: the trial strip is removed from the height. Rows
             // are placed at fractions of the remaining height, shifted down by the strip.
             int bottomSpace = Functions.IsTrialMode() ? Math.Max(80, Globals.g_screenArea.Width / 8) : 0;
-            int sa = Globals.g_screenArea.Width;
-            int sb = Globals.g_screenArea.Height - bottomSpace;
-            int spriteSize = Math.Min(sa, sb);
+            int width = Globals.g_screenArea.Width;
+            int height = Globals.g_screenArea.Height - bottomSpace;
+            int spriteSize = Math.Min(width, height);
             Globals.g_feedbackDead.SetSize(spriteSize / 4);
-            Globals.g_feedbackDead.SetPosition(sa * 0.5f, sb * 0.125f + bottomSpace);
+            Globals.g_feedbackDead.SetPosition(width * 0.5f, height * 0.125f + bottomSpace);
             Globals.g_feedbackAlive.SetSize(spriteSize / 4);
-            Globals.g_feedbackAlive.SetPosition(sa * 0.30f, sb * 0.125f + bottomSpace);
+            Globals.g_feedbackAlive.SetPosition(width * 0.30f, height * 0.125f + bottomSpace);
             // At game over the drops, blobs and points rows move down by 20% to leave room for the
             // level row, and the chain row moves by 5%.
-            float ofs1 = allDone ? sb * 0.20f : 0f;
-            float ofs2 = allDone ? sb * 0.05f : 0f;
+            float rowShift = allDone ? height * 0.20f : 0f;
+            float chainShift = allDone ? height * 0.05f : 0f;
             Globals.g_feedbackLevel.SetSize(spriteSize / 7);
             if (allDone)
             {
-                Globals.g_feedbackLevel.SetPosition(sa * 0.45f, sb * 0.300f + bottomSpace);
-                Globals.g_feedbackLevelText.SetScreenSize(sa * 0.55f, sb * 0.300f + bottomSpace, sa * 0.4f);
+                Globals.g_feedbackLevel.SetPosition(width * 0.45f, height * 0.300f + bottomSpace);
+                Globals.g_feedbackLevelText.SetScreenSize(width * 0.55f, height * 0.300f + bottomSpace, width * 0.4f);
             }
             else
             {
-                Globals.g_feedbackLevel.SetPosition(sa * 0.5f, sb * 0.125f + bottomSpace);
-                Globals.g_feedbackLevelText.SetScreenSize(sa * 0.575f, sb * 0.125f + bottomSpace, sa * 0.4f);
+                Globals.g_feedbackLevel.SetPosition(width * 0.5f, height * 0.125f + bottomSpace);
+                Globals.g_feedbackLevelText.SetScreenSize(width * 0.575f, height * 0.125f + bottomSpace, width * 0.4f);
 
             }
             Globals.g_feedbackUsedDrops.SetSize(spriteSize / 7);
-            Globals.g_feedbackUsedDrops.SetPosition(sa * 0.45f, sb * 0.25f + ofs1 + bottomSpace);
-            Globals.g_feedbackUsedDropsText.SetScreenSize(sa * 0.55f, sb * 0.25f + ofs1  +  bottomSpace, sa * 0.4f);
+            Globals.g_feedbackUsedDrops.SetPosition(width * 0.45f, height * 0.25f + rowShift + bottomSpace);
+            Globals.g_feedbackUsedDropsText.SetScreenSize(width * 0.55f, height * 0.25f + rowShift  +  bottomSpace, width * 0.4f);
             Globals.g_feedbackBlobs.SetSize(spriteSize / 7);
-            Globals.g_feedbackBlobs.SetPosition(sa * 0.45f, sb * 0.40f + ofs1 + bottomSpace);
-            Globals.g_feedbackBlobsText.SetScreenSize(sa * 0.55f, sb * 0.40f + ofs1 +  bottomSpace, sa * 0.4f);
+            Globals.g_feedbackBlobs.SetPosition(width * 0.45f, height * 0.40f + rowShift + bottomSpace);
+            Globals.g_feedbackBlobsText.SetScreenSize(width * 0.55f, height * 0.40f + rowShift +  bottomSpace, width * 0.4f);
             Globals.g_feedbackPoints.SetSize(spriteSize / 7);
-            Globals.g_feedbackPoints.SetPosition(sa * 0.45f, sb * 0.55f + ofs1 + bottomSpace);
-            Globals.g_feedbackPointsText.SetScreenSize(sa * 0.55f, sb * 0.55f + ofs1 +  bottomSpace, sa * 0.4f);
+            Globals.g_feedbackPoints.SetPosition(width * 0.45f, height * 0.55f + rowShift + bottomSpace);
+            Globals.g_feedbackPointsText.SetScreenSize(width * 0.55f, height * 0.55f + rowShift +  bottomSpace, width * 0.4f);
             Globals.g_feedbackGainedDrops.SetSize(spriteSize / 7);
-            Globals.g_feedbackGainedDrops.SetPosition(sa * 0.45f, sb * 0.70f + bottomSpace);
-            Globals.g_feedbackGainedDropsText.SetScreenSize(sa * 0.55f, sb * 0.70f +  bottomSpace, sa * 0.4f);
+            Globals.g_feedbackGainedDrops.SetPosition(width * 0.45f, height * 0.70f + bottomSpace);
+            Globals.g_feedbackGainedDropsText.SetScreenSize(width * 0.55f, height * 0.70f +  bottomSpace, width * 0.4f);
             Globals.g_feedbackChain.SetSize(spriteSize / 7);
-            Globals.g_feedbackChain.SetPosition(sa * 0.45f, sb * 0.85f + ofs2 + bottomSpace);
-            Globals.g_feedbackChainText.SetScreenSize(sa * 0.55f, sb * 0.85f + ofs2 + bottomSpace, sa * 0.4f);
+            Globals.g_feedbackChain.SetPosition(width * 0.45f, height * 0.85f + chainShift + bottomSpace);
+            Globals.g_feedbackChainText.SetScreenSize(width * 0.55f, height * 0.85f + chainShift + bottomSpace, width * 0.4f);
         }
 
         
