@@ -89,16 +89,16 @@ namespace BrineRa.Games.Blobs
 		{
 			if (Game != null)
 			{
-				int HeightBoundry = Globals.g_screenArea.Height;
+				int HeightBoundary = Globals.g_screenArea.Height;
 				int ScreenWidth = Globals.g_screenArea.Width;
 				int ExtraTopBottom = 0;
 				if (Functions.IsTrialMode())
 				{
 					ExtraTopBottom = Math.Max(80, Globals.g_screenArea.Width / 8);
-					HeightBoundry -= ExtraTopBottom + ExtraTopBottom;
+					HeightBoundary -= ExtraTopBottom + ExtraTopBottom;
 				}
 				int BoardSize = Game.BoardSize;
-				BoardArea = (int)(HeightBoundry * 0.8);
+				BoardArea = (int)(HeightBoundary * 0.8);
 				if (ScreenWidth < BoardArea)
 				{
 					BoardArea = ScreenWidth;
@@ -123,13 +123,13 @@ namespace BrineRa.Games.Blobs
 					tile.SetPosition(HBorder + SquareSize / 2 + tile.XSquare * SquareSize, VBorder + SquareSize / 2 + tile.YSquare * SquareSize);
 					tile.SetSize(SquareSize);
 				}
-				float FSquare = (float)(SquareSize * BoardSize);
+				float BoardSide = SquareSize * BoardSize;
 				foreach (DropSprite drop in DropList)
 				{
 					// Drop fractions are relative to the whole board, so they survive a change of
 					// square size.
-					drop.XPos = HBorder + FSquare * drop.XPct;
-					drop.YPos = VBorder + FSquare * drop.YPct;
+					drop.XPos = HBorder + BoardSide * drop.XPct;
+					drop.YPos = VBorder + BoardSide * drop.YPct;
 					drop.SetPosition((int)drop.XPos, (int)drop.YPos);
 					drop.SetSize(SquareSize / 3);
 				}
@@ -356,12 +356,11 @@ namespace BrineRa.Games.Blobs
 			Game.TotalScore = (long)(Game.ActualScore);
 			// -1 marks every feedback value as not yet shown, so the feedback screen counts each
 			// one up from the start.
-			int i = -1;
-			Globals.ChainDisplayed = i;
-			Globals.GainedDisplayed = i;
-			Globals.BlobsDisplayed = i;
-			Globals.UsedDropsDisplayed = i;
-			Globals.LevelDisplayed = i;
+			Globals.ChainDisplayed = -1;
+			Globals.GainedDisplayed = -1;
+			Globals.BlobsDisplayed = -1;
+			Globals.UsedDropsDisplayed = -1;
+			Globals.LevelDisplayed = -1;
 			Globals.PointsDisplayed = -1;
 			Globals.g_feedbackUsedDropsText.Text = "";
 			Globals.g_feedbackBlobsText.Text = "";
@@ -629,14 +628,14 @@ namespace BrineRa.Games.Blobs
 		{
 			int x = blob.DestRect.Center.X;
 			int y = blob.DestRect.Center.Y;
-			DropSprite newDrop = new DropSprite(blob.Color, direction, x, y, (int)(SquareSize / 3));
+			DropSprite newDrop = new DropSprite(blob.Color, direction, x, y, SquareSize / 3);
 			newDrop.XDir = xDir;
 			newDrop.YDir = yDir;
 			newDrop.XPos = x;
 			newDrop.YPos = y;
 			// Position is stored as a fraction of the board, measured from the top-left border.
-			newDrop.XPct = (x - HBorder) / (float)(BoardArea);
-			newDrop.YPct = (y - VBorder) / (float)(BoardArea);
+			newDrop.XPct = (x - HBorder) / (float)BoardArea;
+			newDrop.YPct = (y - VBorder) / (float)BoardArea;
 			newDrop.OrigXPct = newDrop.XPct;
 			newDrop.OrigYPct = newDrop.YPct;
 			newDrop.ChainLength = blob.ChainLength;
@@ -844,14 +843,14 @@ namespace BrineRa.Games.Blobs
 			Game.Level++;
 			Game.Blobs.Clear();
 			Game.Drops.Clear();
-			int BoardSize = (Game.BoardSize * Game.BoardSize);
+			int SquareCount = Game.BoardSize * Game.BoardSize;
 			// Example: board 8 at level 1 has 64 squares and a boost of 1.6. The budget is 63.47 ×
 			// 2.037 ≈ 129.3, which stays above the 64-square floor.
-			float extraBoost = (float)Math.Sqrt(Game.Level) * (BoardSize / 40f);
-			float dropCount = (float)(Math.Max((float)Game.BoardSize, BoardSize - extraBoost / 3) * (2.57 - Game.BoardSize / 15d));
-			if (dropCount < BoardSize)
+			float extraBoost = (float)Math.Sqrt(Game.Level) * (SquareCount / 40f);
+			float dropCount = (float)(Math.Max((float)Game.BoardSize, SquareCount - extraBoost / 3) * (2.57 - Game.BoardSize / 15d));
+			if (dropCount < SquareCount)
 			{
-				dropCount = BoardSize;
+				dropCount = SquareCount;
 			}
 			if (Game.GameType == GameTypeEnum.Selected)
 			{
@@ -883,7 +882,6 @@ namespace BrineRa.Games.Blobs
 				// whole budget still lands on the board.
 				dropCount += AddDrop(drops);
 			}
-			float BS = Game.BoardSize;
 			float pv = 1000f * (1f + (Game.Level + 1) / 5f);
 			float mv = 7.5f;
 			float cv = 1.25f;
@@ -921,7 +919,7 @@ namespace BrineRa.Games.Blobs
 			mv *= sizeCalc;
 			float blobsEarnable = 0;
 			float colors = 0;
-			float scoreModifeir = 0;
+			float scoreModifier = 0;
 			foreach (ColorData color in BlobColorData.Info.Values)
 			{
 				IEnumerable<BlobData> colorBlobs = Game.Blobs.Where(blob => blob.color == color.BaseColor);
@@ -930,18 +928,18 @@ namespace BrineRa.Games.Blobs
 					// Each color's share of the placed drops is weighted by its data factors.
 					// These weights drive the drop earning rate and the point values below.
 					blobsEarnable += (colorBlobs.Sum(blob => blob.size) / baseCount) * color.EarnableDropsFactor;
-					scoreModifeir += (colorBlobs.Sum(blob => blob.size) / baseCount) * color.ScoreModifierFactor;
+					scoreModifier += (colorBlobs.Sum(blob => blob.size) / baseCount) * color.ScoreModifierFactor;
 					colors += 1;
 				}
 			}
 			float dropmin = blobsEarnable * .90f;
-			cv *= scoreModifeir;
+			cv *= scoreModifier;
 			// The diagonal of a 2 by 2 square, about 2.83.
-			float ssize = (float)Math.Sqrt(2 * 2 + 2 * 2);
+			float diagonal = (float)Math.Sqrt(2 * 2 + 2 * 2);
 			pv *= cv;
 			float perc = pv / baseCount * 1.7f;
-			Game.PopValue = (float)((perc / Math.Sqrt(BS) / ssize) * 1.5);
-			Game.ChainValue = (float)((perc / Math.Sqrt(BS) / ssize));
+			Game.PopValue = (float)((perc / Math.Sqrt(Game.BoardSize) / diagonal) * 1.5);
+			Game.ChainValue = (float)(perc / Math.Sqrt(Game.BoardSize) / diagonal);
 			Game.PointsPerDrop = pv / mv / dropmin;
 			// Only the first level sets the supply. Later levels keep whatever drops are left
 			// over.
@@ -1222,8 +1220,8 @@ namespace BrineRa.Games.Blobs
 				// A click on the board area discards any other queued clicks, so a burst of taps
 				// spends only one drop.
 				pendingClicks.Clear();
-				int clickX = (int)((loc.X - HBorder) / SquareSize);
-				int clickY = (int)((loc.Y - VBorder) / SquareSize);
+				int clickX = (loc.X - HBorder) / SquareSize;
+				int clickY = (loc.Y - VBorder) / SquareSize;
 				// The pixel checks above include the far border edge, so the square is
 				// range-checked again.
 				if (clickX >= 0 && clickX < Game.BoardSize && clickY >= 0 && clickY < Game.BoardSize)
