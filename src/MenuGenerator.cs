@@ -284,12 +284,12 @@ namespace BrineRa.Games.Blobs
                     float gameX = 0.25f;
                     float scoreX = 0.75f;
                     float topY = 0.08f;
-                    float scale1 = 0.125f;
+                    float topScale = 0.125f;
 
-                    MenuItem gameTypeItem = new MenuItem(BlobColor.Green, gameX, topY, scale1) { ToggleSetting = Enums.ToggleSetting.HighScoreGameType };
+                    MenuItem gameTypeItem = new MenuItem(BlobColor.Green, gameX, topY, topScale) { ToggleSetting = Enums.ToggleSetting.HighScoreGameType };
                     gameTypeItem.Icons.Add(new IconSprite(MenuIconEnum.HighScores, -0.35f, 0, 0.75f));
 
-                    MenuItem dateRange = new MenuItem(BlobColor.Orange, scoreX, topY, scale1) { ToggleSetting = Enums.ToggleSetting.HighScoreDateRange };
+                    MenuItem dateRange = new MenuItem(BlobColor.Orange, scoreX, topY, topScale) { ToggleSetting = Enums.ToggleSetting.HighScoreDateRange };
 
                     #region Game Type
                     switch (Globals.g_pendingScoreType)
@@ -378,7 +378,7 @@ namespace BrineRa.Games.Blobs
                         {
                             // ChangeSetting and the highlight both assume that HighScoreGameTypeBasic..+3
                             // and GameTypeEnum values 0..3 run in the same order and without gaps.
-                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, gameX, topY, scale1 * 0.16f, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.HighScoreGameTypeBasic + i), NewValue = i, Icon = (Globals.g_pendingScoreType == (GameTypeEnum)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
+                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, gameX, topY, topScale * 0.16f, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.HighScoreGameTypeBasic + i), NewValue = i, Icon = (Globals.g_pendingScoreType == (GameTypeEnum)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
                             degree -= gameTypeDegreesJump;
                         }
                         #endregion
@@ -399,7 +399,7 @@ namespace BrineRa.Games.Blobs
                         degree = dateRangeMinDegrees + (dateRangeDegreesJump * dateRangeCount / 2);
                         for (int i = 0; i < dateRangeCount; i++)
                         {
-                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, scoreX, topY, 0.16f * scale1, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.DateRangeDaily + i), NewValue = i, Icon = (Globals.g_pendingDateRange == (HighScoreRange)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
+                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, scoreX, topY, 0.16f * topScale, degree, 0.155f) { ChangeSetting = (Enums.ChangeSetting)((int)Enums.ChangeSetting.DateRangeDaily + i), NewValue = i, Icon = (Globals.g_pendingDateRange == (HighScoreRange)i ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
                             degree -= dateRangeDegreesJump;
                         }
                         #endregion
@@ -458,16 +458,16 @@ namespace BrineRa.Games.Blobs
                     // Only an exact multiplier match turns the left button into Play, which sets
                     // the speed value 3. Any other value offers slow-forward instead.
                     if (Globals.g_board.SpeedMultiplier == 0.33333334f)
-                        set.MenuItems.Add(new MenuItem(BlobColor.Blue, new MenuPosition(0.15f, 0.93f, 0.1f)) { Icon = MenuIconEnum.Play, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 3 });
+                        set.MenuItems.Add(new MenuItem(BlobColor.Blue, new MenuPosition(0.15f, backPosY, backPosScale)) { Icon = MenuIconEnum.Play, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 3 });
                     else
-                        set.MenuItems.Add(new MenuItem(BlobColor.White, new MenuPosition(0.15f, 0.93f, 0.1f)) { Icon = MenuIconEnum.SlowForward, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 1 });
+                        set.MenuItems.Add(new MenuItem(BlobColor.White, new MenuPosition(0.15f, backPosY, backPosScale)) { Icon = MenuIconEnum.SlowForward, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 1 });
 
                     // Likewise, only an exact 2.0 turns the right button into Play. Otherwise it
                     // offers fast-forward with the value 6.
                     if (Globals.g_board.SpeedMultiplier == 2.0f)
-                        set.MenuItems.Add(new MenuItem(BlobColor.Blue, new MenuPosition(0.85f, 0.93f, 0.1f)) { Icon = MenuIconEnum.Play, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 3 });
+                        set.MenuItems.Add(new MenuItem(BlobColor.Blue, new MenuPosition(0.85f, backPosY, backPosScale)) { Icon = MenuIconEnum.Play, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 3 });
                     else
-                        set.MenuItems.Add(new MenuItem(BlobColor.White, new MenuPosition(0.85f, 0.93f, 0.1f)) { Icon = MenuIconEnum.FastForward, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 6 });
+                        set.MenuItems.Add(new MenuItem(BlobColor.White, new MenuPosition(0.85f, backPosY, backPosScale)) { Icon = MenuIconEnum.FastForward, ChangeSetting = Enums.ChangeSetting.GameSpeed, NewValue = 6 });
                     break;
                 #endregion
                 #region NewGame
@@ -484,9 +484,9 @@ namespace BrineRa.Games.Blobs
                     #endregion
                     #region Set Game Types
 
-                    const BlobColor GETYPESELECTED = BlobColor.Orange;
+                    const BlobColor GAMETYPESELECTED = BlobColor.Orange;
 
-                    var gameTypeSelected = new MenuItem(GETYPESELECTED, new MenuPosition(0.425f, 0.375f, 0.275f));
+                    var gameTypeSelected = new MenuItem(GAMETYPESELECTED, new MenuPosition(0.425f, 0.375f, 0.275f));
                     set.MenuItems.Add(gameTypeSelected);
 
                     set.MenuItems.Add(new MenuItem(BlobColor.Nothing, 0.425f, 0.375f, 0.03f, 230f, 0.285f) { ChangeSetting = Enums.ChangeSetting.GameTypeBasic, Icon = (Globals.g_profile.SelectedGameType == GameTypeEnum.Basic ? MenuIconEnum.WhiteCircle : MenuIconEnum.BlackCircle) });
@@ -523,7 +523,7 @@ namespace BrineRa.Games.Blobs
                     }
                     #endregion
                     #region Set Start
-                    boardSizeSelected = new MenuItem(BlobColor.Green, new MenuPosition(0.775f, 0.775f, 0.225f));
+                    var startButton = new MenuItem(BlobColor.Green, new MenuPosition(0.775f, 0.775f, 0.225f));
 
                     // && binds tighter than ||, so Start is greyed out when the Selected mode has
                     // no unlocked colour chosen, or when the chosen mode is locked.
@@ -531,12 +531,12 @@ namespace BrineRa.Games.Blobs
                     {
                         var padlock = new IconSprite(MenuIconEnum.BigForward, 0, 0, 0.75f);
                         padlock.DrawTint = Color.Gray;
-                        boardSizeSelected.AddIcon(padlock);
+                        startButton.AddIcon(padlock);
                     }
                     else
                     {
-                        boardSizeSelected.MenuLink = Enums.MenuLink.NextUnlock;
-                        boardSizeSelected.LinkPosition = backBtnPos.Clone();
+                        startButton.MenuLink = Enums.MenuLink.NextUnlock;
+                        startButton.LinkPosition = backBtnPos.Clone();
 
                         if (Globals.g_profile.newColors.Count > 0
                             || Globals.g_profile.newGames.Count > 0
@@ -544,12 +544,12 @@ namespace BrineRa.Games.Blobs
                         {
                             // While reveals are queued, the transition shrinks into a point
                             // instead of growing to the back-button spot.
-                            boardSizeSelected.LinkPosition = new MenuPosition(0.825f, 0.8f, 0.001f);
+                            startButton.LinkPosition = new MenuPosition(0.825f, 0.8f, 0.001f);
                         }
-                        boardSizeSelected.AddIcon(MenuIconEnum.BigForward, 0, 0, 0.75f);
+                        startButton.AddIcon(MenuIconEnum.BigForward, 0, 0, 0.75f);
                     }
 
-                    set.MenuItems.Add(boardSizeSelected);
+                    set.MenuItems.Add(startButton);
                     #endregion
                     #region Set GameType Info
 
@@ -558,30 +558,30 @@ namespace BrineRa.Games.Blobs
                     // This counts the locks still ahead in the chosen mode: the next game type, if
                     // not yet unlocked, plus any colours of that mode's set still locked. One red
                     // key is shown for each.
-                    int x1 = 0;
+                    int lockCount = 0;
                     switch (Globals.g_profile.SelectedGameType)
                     {
                         case GameTypeEnum.Basic:
                             gameTypeSelected.Icon = MenuIconEnum.Basic;
 
                             if (gameUnlocked && !Globals.g_profile.unlockedGames.Contains(GameTypeEnum.Random))
-                                x1++;
+                                lockCount++;
 
                             if (gameUnlocked)
-                                x1 += basicColors.Except(Globals.g_profile.unlockedColors).Count();
+                                lockCount += basicColors.Except(Globals.g_profile.unlockedColors).Count();
 
                             break;
                         case GameTypeEnum.Random:
                             gameTypeSelected.Icon = MenuIconEnum.Random;
                             if (gameUnlocked && !Globals.g_profile.unlockedGames.Contains(GameTypeEnum.Selected))
-                                x1++;
+                                lockCount++;
 
                             break;
                         case GameTypeEnum.Selected:
                             gameTypeSelected.Icon = MenuIconEnum.Select;
 
                             if (gameUnlocked && !Globals.g_profile.unlockedGames.Contains(GameTypeEnum.Advanced))
-                                x1++;
+                                lockCount++;
 
                             if (gameUnlocked)
                             {
@@ -605,30 +605,30 @@ namespace BrineRa.Games.Blobs
                             gameTypeSelected.Icon = MenuIconEnum.Advanced;
 
                             if (gameUnlocked)
-                                x1 += advancedColors.Except(Globals.g_profile.unlockedColors).Count();
+                                lockCount += advancedColors.Except(Globals.g_profile.unlockedColors).Count();
 
                             break;
                     }
 
-                    if (x1 > 0)
+                    if (lockCount > 0)
                     {
-                        int minDegree2 = 115;
-                        int maxDegrees2 = 90;
+                        int keyMinDegrees = 115;
+                        int keyMaxDegrees = 90;
                         // Up to 90 degrees are shared among the keys, at no more than 20 degrees
                         // each. With 1 key the spacing is 20 and the key sits at 125. With 6 keys
                         // the spacing is 15 and they start at 160.
-                        int jump = maxDegrees2 / x1;
+                        int jump = keyMaxDegrees / lockCount;
 
                         if (jump > 20)
                             jump = 20;
 
                         // The keys are centred on 115 degrees by starting half their total span
                         // above it.
-                        int degree2 = minDegree2 + ((jump * x1) / 2);
-                        for (int i = 0; i < x1; i++)
+                        int keyDegree = keyMinDegrees + ((jump * lockCount) / 2);
+                        for (int i = 0; i < lockCount; i++)
                         {
-                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, 0.425f, 0.375f, 0.075f, degree2, 0.280f) { Icon = MenuIconEnum.RedKey });
-                            degree2 -= jump;
+                            set.MenuItems.Add(new MenuItem(BlobColor.Nothing, 0.425f, 0.375f, 0.075f, keyDegree, 0.280f) { Icon = MenuIconEnum.RedKey });
+                            keyDegree -= jump;
                         }
                     }
 
@@ -639,7 +639,7 @@ namespace BrineRa.Games.Blobs
                 #endregion
                 #region SubmitHighScore
                 case Enums.MenuLink.SubmitHighScore:
-                    MenuIconEnum gameTypeIcon2 = MenuIconEnum.Nothing;
+                    MenuIconEnum pendingTypeIcon = MenuIconEnum.Nothing;
                     GameData pendingScore = Globals.g_pendingSubmission;
                     // Input is turned on so the profile name can be typed into the textbox below.
                     Globals.g_ProcessInput = true;
@@ -647,21 +647,21 @@ namespace BrineRa.Games.Blobs
                     switch (pendingScore.GameType)
                     {
                         case GameTypeEnum.Basic:
-                            gameTypeIcon2 = MenuIconEnum.Basic;
+                            pendingTypeIcon = MenuIconEnum.Basic;
                             break;
                         case GameTypeEnum.Random:
-                            gameTypeIcon2 = MenuIconEnum.Random;
+                            pendingTypeIcon = MenuIconEnum.Random;
                             break;
                         case GameTypeEnum.Advanced:
-                            gameTypeIcon2 = MenuIconEnum.Advanced;
+                            pendingTypeIcon = MenuIconEnum.Advanced;
                             break;
                         case GameTypeEnum.Selected:
-                            gameTypeIcon2 = MenuIconEnum.Select;
+                            pendingTypeIcon = MenuIconEnum.Select;
                             break;
                     }
 
                     set.MenuItems.Add(new MenuItem(BlobColor.Nothing, new MenuPosition(0.5f, 0.2f, 0.25f)) { Icon = MenuIconEnum.SubmitHighScores });
-                    set.MenuItems.Add(new MenuItem(BlobColor.Nothing, new MenuPosition(0.35f, 0.4f, 0.20f)) { Icon = gameTypeIcon2 });
+                    set.MenuItems.Add(new MenuItem(BlobColor.Nothing, new MenuPosition(0.35f, 0.4f, 0.20f)) { Icon = pendingTypeIcon });
                     // Score Value
                     MenuItem scoreValue = new MenuItem(BlobColor.Nothing, new MenuPosition(0.55f, 0.4f, 0.10f));
                     scoreValue.Texts.Add(new TextArea(pendingScore.TotalScore.ToString(), 0, 0, 4.5f, 4f, AlignmentEnum.Left) { TextColor = Color.White });
@@ -670,12 +670,12 @@ namespace BrineRa.Games.Blobs
                     // Profile Name
                     set.MenuItems.Add(new MenuItem(BlobColor.Nothing, new MenuPosition(0.25f, 0.55f, 0.10f)) { Icon = MenuIconEnum.Profile });
                     MenuItem profileName = new MenuItem(BlobColor.Nothing, new MenuPosition(0.4f, 0.55f, 0.10f));
-                    TextArea ta = new TextArea(Globals.g_profile.ProfileName, 0, 0, 6f, 8f, AlignmentEnum.Left) { TextColor = Color.White };
+                    TextArea nameText = new TextArea(Globals.g_profile.ProfileName, 0, 0, 6f, 8f, AlignmentEnum.Left) { TextColor = Color.White };
                     // The textbox and its parent are kept globally so that typed characters reach
                     // this TextArea.
-                    Globals.g_ProfileTextbox = ta;
+                    Globals.g_ProfileTextbox = nameText;
                     Globals.g_ProfileTextParent = profileName;
-                    profileName.Texts.Add(ta);
+                    profileName.Texts.Add(nameText);
                     set.MenuItems.Add(profileName);
 
                     // Set Submit Score or Cancel
@@ -701,27 +701,27 @@ namespace BrineRa.Games.Blobs
                 #endregion
                 #region SubmittingScore
                 case Enums.MenuLink.SubmittingScore:
-                    float x2 = 0.5f;
-                    float y2 = 0.5f;
-                    float scale2 = 0.3f;
+                    float spinnerX = 0.5f;
+                    float spinnerY = 0.5f;
+                    float spinnerRadius = 0.3f;
                     // The wait counter restarts at zero for each submission.
                     Globals.g_waiting = true;
                     Globals.g_waitCount = 0;
                     // The spinner is rebuilt on each visit as 12 blobs spaced 30 degrees apart
                     // around the centre, so the animation always starts from the same layout.
-                    redPause = new MenuItem(BlobColor.Red, x2, y2, 0.1f, 0, scale2);
-                    orangePause = new MenuItem(BlobColor.Orange, x2, y2, 0.1f, 30, scale2);
-                    yellowPause = new MenuItem(BlobColor.Yellow, x2, y2, 0.1f, 60, scale2);
-                    greenPause = new MenuItem(BlobColor.Green, x2, y2, 0.1f, 90, scale2);
-                    bluePause = new MenuItem(BlobColor.Blue, x2, y2, 0.1f, 120, scale2);
-                    purplePause = new MenuItem(BlobColor.Purple, x2, y2, 0.1f, 150, scale2);
+                    redPause = new MenuItem(BlobColor.Red, spinnerX, spinnerY, 0.1f, 0, spinnerRadius);
+                    orangePause = new MenuItem(BlobColor.Orange, spinnerX, spinnerY, 0.1f, 30, spinnerRadius);
+                    yellowPause = new MenuItem(BlobColor.Yellow, spinnerX, spinnerY, 0.1f, 60, spinnerRadius);
+                    greenPause = new MenuItem(BlobColor.Green, spinnerX, spinnerY, 0.1f, 90, spinnerRadius);
+                    bluePause = new MenuItem(BlobColor.Blue, spinnerX, spinnerY, 0.1f, 120, spinnerRadius);
+                    purplePause = new MenuItem(BlobColor.Purple, spinnerX, spinnerY, 0.1f, 150, spinnerRadius);
 
-                    redPause1 = new MenuItem(BlobColor.Red, x2, y2, 0.1f, 180, scale2);
-                    orangePause1 = new MenuItem(BlobColor.Orange, x2, y2, 0.1f, 210, scale2);
-                    yellowPause1 = new MenuItem(BlobColor.Yellow, x2, y2, 0.1f, 240, scale2);
-                    greenPause1 = new MenuItem(BlobColor.Green, x2, y2, 0.1f, 270, scale2);
-                    bluePause1 = new MenuItem(BlobColor.Blue, x2, y2, 0.1f, 300, scale2);
-                    purplePause1 = new MenuItem(BlobColor.Purple, x2, y2, 0.1f, 330, scale2);
+                    redPause1 = new MenuItem(BlobColor.Red, spinnerX, spinnerY, 0.1f, 180, spinnerRadius);
+                    orangePause1 = new MenuItem(BlobColor.Orange, spinnerX, spinnerY, 0.1f, 210, spinnerRadius);
+                    yellowPause1 = new MenuItem(BlobColor.Yellow, spinnerX, spinnerY, 0.1f, 240, spinnerRadius);
+                    greenPause1 = new MenuItem(BlobColor.Green, spinnerX, spinnerY, 0.1f, 270, spinnerRadius);
+                    bluePause1 = new MenuItem(BlobColor.Blue, spinnerX, spinnerY, 0.1f, 300, spinnerRadius);
+                    purplePause1 = new MenuItem(BlobColor.Purple, spinnerX, spinnerY, 0.1f, 330, spinnerRadius);
 
 
                     set.MenuItems.Add(redPause);
@@ -995,7 +995,7 @@ namespace BrineRa.Games.Blobs
                 set.MenuItems.Add(new MenuItem(blobColor, new MenuPosition(0.5f, 0.5f, 0.35f)) { Icon = gameType });
             }
             set.MenuItems.Add(new MenuItem(BlobColor.Nothing, new MenuPosition(0.65f, 0.70f, 0.135f)) { Icon = MenuIconEnum.Unlocked });
-            set.MenuItems.Add(new MenuItem(BlobColor.Green, new MenuPosition(0.5f, 0.93f, 0.10f)) { MenuLink = Enums.MenuLink.NextUnlock, IsBackButton = true, LinkPosition = backBtnPos.Clone(), Icon = MenuIconEnum.Play });
+            set.MenuItems.Add(new MenuItem(BlobColor.Green, backBtnPos.Clone()) { MenuLink = Enums.MenuLink.NextUnlock, IsBackButton = true, LinkPosition = backBtnPos.Clone(), Icon = MenuIconEnum.Play });
         }
 
         /// <summary>
@@ -1029,10 +1029,10 @@ namespace BrineRa.Games.Blobs
                 // The entry is removed before its screen is generated, so the recursive
                 // GenerateMenu cannot show it again. An unmatched colour is dropped without a
                 // screen.
-                BlobColor blob = Globals.g_profile.newColors.First();
-                Globals.g_profile.newColors.Remove(blob);
+                BlobColor color = Globals.g_profile.newColors.First();
+                Globals.g_profile.newColors.Remove(color);
 
-                switch (blob)
+                switch (color)
                 {
                     case BlobColor.Red:
                         MenuGenerator.GenerateMenu(Enums.MenuLink.DiscoveredBlobRed);
@@ -1090,10 +1090,10 @@ namespace BrineRa.Games.Blobs
             }
             else if (Globals.g_profile.newunlockColors.Count > 0)
             {
-                BlobColor blob = Globals.g_profile.newunlockColors.First();
-                Globals.g_profile.newunlockColors.Remove(blob);
+                BlobColor color = Globals.g_profile.newunlockColors.First();
+                Globals.g_profile.newunlockColors.Remove(color);
 
-                switch (blob)
+                switch (color)
                 {
                     case BlobColor.Green:
                         MenuGenerator.GenerateMenu(Enums.MenuLink.UnlockedBlobGreen);
