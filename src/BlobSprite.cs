@@ -64,7 +64,7 @@ namespace BrineRa.Games.Blobs
             int currentX = DestRect.X + DestRect.Width / 2;
             int currentY = DestRect.Y + DestRect.Height / 2;
             this.DestRect.Width = size;
-            this.DestRect.Height = (int)(size * ((float)SrcRect.Height / (float)SrcRect.Width));
+            this.DestRect.Height = (int)(size * ((float)SrcRect.Height / SrcRect.Width));
             SetPosition(currentX, currentY);
         }
 

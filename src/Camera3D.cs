@@ -14,7 +14,7 @@ namespace BrineRa.Games.Blobs
             float zoomOut = .95f;
             if (Globals.g_screenArea.Height > Globals.g_screenArea.Width)
             {
-                zoomOut = ((float)Globals.g_screenArea.Height) / (float)Globals.g_screenArea.Width;
+                zoomOut = (float)Globals.g_screenArea.Height / Globals.g_screenArea.Width;
             }
             Vector3 cameraPosition = new Vector3(0.0f, -6 * zoomOut, 14.5f * zoomOut);
             Vector3 cameraTarget = new Vector3(0.0f, -0.4f * zoomOut, 0.0f);

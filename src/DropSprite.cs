@@ -27,8 +27,8 @@ namespace BrineRa.Games.Blobs
             m_direction = dir;
             SpriteMap = Globals.g_spriteMap;
             LoadSprite(XOffsetColor(color) + XOffsetDrop(dir), YOffsetColor(color) + YOffsetDrop(dir), 95, 95, xPos, yPos, width);
-            XPos = (float)xPos;
-            YPos = (float)yPos;
+            XPos = xPos;
+            YPos = yPos;
         }
 
         /// <summary>
@@ -48,10 +48,10 @@ namespace BrineRa.Games.Blobs
             float dropSpeed = board.DropSpeedBase;
             // Pixel position and board fraction move together, so the sprite and the grid lookup
             // stay in step.
-            XPos = XPos + (float)(SquareSize * this.XDir * dropSpeed);
-            YPos = YPos + (float)(SquareSize * this.YDir * dropSpeed);
-            XPct = XPct + (float)(squarePct * this.XDir * dropSpeed);
-            YPct = YPct + (float)(squarePct * this.YDir * dropSpeed);
+            XPos = XPos + SquareSize * this.XDir * dropSpeed;
+            YPos = YPos + SquareSize * this.YDir * dropSpeed;
+            XPct = XPct + squarePct * this.XDir * dropSpeed;
+            YPct = YPct + squarePct * this.YDir * dropSpeed;
             SetPosition((int)XPos, (int)YPos);
             float traveled = SquaresTraveled(true, this.XPct, this.YPct, squarePct);
             // The 0.2 bias makes a drop count as entering the next square when it is 0.8 of the
@@ -118,7 +118,7 @@ namespace BrineRa.Games.Blobs
             }
             else
             {
-                return (float)Math.Sqrt((double)(xDist * xDist + yDist * yDist)) / squarePct;
+                return (float)Math.Sqrt(xDist * xDist + yDist * yDist) / squarePct;
             }
         }
     }

@@ -82,7 +82,7 @@ namespace BrineRa.Games.Blobs
 				// The offset radius is scaled by the smaller of the width stretched by 1.6 and the
 				// height, then divided back by 1.6, so the ring of items fits whichever dimension
 				// is tighter.
-				float OffsetRadius = (float)(Math.Min(Width * VertFactor, (float)Height) * this.OffsetRadius / VertFactor);
+				float OffsetRadius = Math.Min(Width * VertFactor, Height) * this.OffsetRadius / VertFactor;
 				Vector2 Offset = Functions.CalcOffset(XCenter, YCenter, this.OffsetAngle, OffsetRadius);
 				ScreenXPos = Offset.X;
 				ScreenYPos = Offset.Y;

@@ -44,20 +44,20 @@ namespace BrineRa.Games.Blobs
 			while (textSize.X * scale > Radius * Width || textSize.Y * scale > Radius * Height)
 				scale *= 0.95F; //make text smaller to fit.
 			// Default is centred; any alignment not listed keeps it.
-			float good_x_offset = -textSize.X * scale / 2;
+			float alignOffset = -textSize.X * scale / 2;
 			switch (Align)
 			{
 				case AlignmentEnum.Left:
-					good_x_offset = 0;
+					alignOffset = 0;
 					break;
 				case AlignmentEnum.Center:
-					good_x_offset = -(textSize.X * scale / 2);
+					alignOffset = -(textSize.X * scale / 2);
 					break;
 				case AlignmentEnum.Right:
-					good_x_offset = -(textSize.X * scale);
+					alignOffset = -(textSize.X * scale);
 					break;
 			}
-			screenPos.X = HorizontalCenter + this.xOffset * Radius + good_x_offset;
+			screenPos.X = HorizontalCenter + this.xOffset * Radius + alignOffset;
 			// Subtracting half the scaled height centres the text vertically on its anchor.
 			screenPos.Y = VerticalCenter + this.yOffset * Radius - textSize.Y * scale / 2;
 		}
@@ -76,20 +76,20 @@ namespace BrineRa.Games.Blobs
 			MenuPosition p1 = new MenuPosition(xOffset, yOffset, textSize.X * scale);
 
 			p1.SetScreenSize(ScreenWidth, ScreenHeight);
-			float good_x_offset = -textSize.X * scale / 2;
+			float alignOffset = -textSize.X * scale / 2;
 			switch (Align)
 			{
 				case AlignmentEnum.Left:
-					good_x_offset = 0;
+					alignOffset = 0;
 					break;
 				case AlignmentEnum.Center:
-					good_x_offset = -(textSize.X * scale / 2);
+					alignOffset = -(textSize.X * scale / 2);
 					break;
 				case AlignmentEnum.Right:
-					good_x_offset = -(textSize.X * scale);
+					alignOffset = -(textSize.X * scale);
 					break;
 			}
-			screenPos.X = p1.ScreenXPos + good_x_offset;
+			screenPos.X = p1.ScreenXPos + alignOffset;
 			screenPos.Y = p1.ScreenYPos - textSize.Y * scale / 2;
 		}
 	}
