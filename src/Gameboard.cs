@@ -1075,8 +1075,7 @@ namespace BrineRa.Games.Blobs
 			int xPos = Globals.g_rand.Next(0, Game.BoardSize);
 			int yPos = Globals.g_rand.Next(0, Game.BoardSize);
 			int excess = 0;
-			var foundBlobs = Game.Blobs.Where(b => b.x == xPos && b.y == yPos);
-			BlobData blob = foundBlobs.FirstOrDefault();
+			BlobData blob = Game.Blobs.Where(b => b.x == xPos && b.y == yPos).FirstOrDefault();
 			if (blob == null)
 			{
 				blob = CreateBlob(xPos, yPos);
@@ -1108,17 +1107,17 @@ namespace BrineRa.Games.Blobs
 				double level = Game.Level;
 				// The Clear chance falls with level: 5% at level 1 and 1% at level 25. Above 25
 				// only the 1-in-64 draw remains.
-				int num = (int)Math.Sqrt(25 / level);
+				int chance = (int)Math.Sqrt(25 / level);
 				bool found = false;
-				if (Globals.g_rand.Next(0, 100) < num || Globals.g_rand.Next(0, 64) == 0)
+				if (Globals.g_rand.Next(0, 100) < chance || Globals.g_rand.Next(0, 64) == 0)
 				{
 					found = true;
 					Data.color = BlobColor.Clear;
 				}
 				if (!found)
 				{
-					num = (int)Math.Sqrt(100 / level);
-					if (Globals.g_rand.Next(0, 100) < num || Globals.g_rand.Next(0, 32) == 0)
+					chance = (int)Math.Sqrt(100 / level);
+					if (Globals.g_rand.Next(0, 100) < chance || Globals.g_rand.Next(0, 32) == 0)
 					{
 						found = true;
 						Data.color = BlobColor.White;
@@ -1128,8 +1127,8 @@ namespace BrineRa.Games.Blobs
 				{
 					// Gray, then Black, grow more likely as the level rises, with no upper limit
 					// in this formula.
-					num = (int)Math.Sqrt(level - 5);
-					if (Globals.g_rand.Next(0, 100) < num)
+					chance = (int)Math.Sqrt(level - 5);
+					if (Globals.g_rand.Next(0, 100) < chance)
 					{
 						found = true;
 						Data.color = BlobColor.Gray;
@@ -1137,8 +1136,8 @@ namespace BrineRa.Games.Blobs
 				}
 				if (!found)
 				{
-					num = (int)Math.Sqrt(level - 15);
-					if (Globals.g_rand.Next(0, 100) < num)
+					chance = (int)Math.Sqrt(level - 15);
+					if (Globals.g_rand.Next(0, 100) < chance)
 					{
 						found = true;
 						Data.color = BlobColor.Black;
